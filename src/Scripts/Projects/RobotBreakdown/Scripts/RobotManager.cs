@@ -187,9 +187,9 @@ public class RobotManager : MonoBehaviour
             }
         }
 
-        if (TotalTasks!=1)
+        if (ToDoTasks!=1)
         {
-            TotalTasks--;
+            ToDoTasks--;
 			Task_Complete.Play();
         }
         else
