@@ -258,6 +258,7 @@ namespace UnityEngine
                 doomed.Remove(d);
                 Kill(d.target);
             }
+            // The button keeps its state; a release shows for this frame only.
             Input.SetMouseButton(Input.GetMouseButton(0));
         }
 
