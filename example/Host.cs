@@ -14,7 +14,7 @@ public static class Host
 
     // Where each part stands on the screen, in the order of Parts.
     static readonly int[] X = { 400, 400, 300, 500, 350, 450, 350, 450, 400 };
-    static readonly int[] Y = { 500, 400, 400, 400, 250, 250, 150, 150, 320 };
+    static readonly int[] Y = { 500, 400, 400, 400, 250, 250, 150, 150, 330 };
 
     static GameObject pressed;
 

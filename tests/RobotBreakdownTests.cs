@@ -57,6 +57,9 @@ public class RobotBreakdownTests
         Assert.DoesNotContain("PartsPanel/", screen);
         Assert.Contains("Dragged: robot 2's Chest, Robot2", screen);
         Assert.Contains("Dragged: robot 2's Chest, Triggered, at 400 400", Host.Run("move 400 400"));
+        // Touching the Spine as well, and leaving it, leaves the part placed on the Chest.
+        Assert.Contains("Dragged: robot 2's Chest, Triggered, at 400 365", Host.Run("move 400 365"));
+        Assert.Contains("Dragged: robot 2's Chest, Triggered, at 400 395", Host.Run("move 400 395"));
         screen = Host.Run("release");
         Assert.Contains("[x] REPLACE ROBOT'S Chest", screen);
         Assert.Matches(@"Chest +Intact +Robot2 ", screen);

@@ -69,7 +69,7 @@ public class ObjectDrag : MonoBehaviour
     #region DeductionTrigger_State
     void OnTriggerStay(Collider col)
     {
-        if (col.gameObject.GetComponent<RobotParts>())
+        if (col.gameObject.GetComponent<RobotParts>() && !placed)
         {
             tempPart = col.gameObject.GetComponent<RobotParts>();
             if (tempPart.RobotID == Robot_ID && tempPart.PartID == Part_ID)
@@ -90,7 +90,7 @@ public class ObjectDrag : MonoBehaviour
 
     void OnTriggerExit(Collider col)
     {
-        if (col.gameObject.GetComponent<RobotParts>())
+        if (col.gameObject.GetComponent<RobotParts>() == tempPart)
         {
             tempPart = null;
             GetComponent<MeshRenderer>().material = CacheState;
