@@ -46,7 +46,7 @@ public class PartRepair : MonoBehaviour
 
     public void ActivateFuelBar()
     {
-        if (CheckFuelAmount())
+        if (!FillEnd && CheckFuelAmount())
         {
             RepairComplete();
         }
@@ -55,7 +55,7 @@ public class PartRepair : MonoBehaviour
 
     public void DeactivateFuelBar()
     {
-        if (CheckFuelAmount())
+        if (!FillEnd && CheckFuelAmount())
         {
             RepairComplete();
         }
