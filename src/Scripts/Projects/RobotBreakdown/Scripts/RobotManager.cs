@@ -211,7 +211,7 @@ public class RobotManager : MonoBehaviour
 
     private void AddToTaskList(int partID, bool state)
     {
-        GameObject go = Instantiate(TaskObj, TaskPanel.transform.position, TaskPanel.transform.rotation) as GameObject;
+        GameObject go = Instantiate(TaskObj, TaskPanel.transform.position, TaskPanel.transform.rotation);
         go.transform.SetParent(TaskPanel);
         go.transform.localScale = new Vector3(1.6f, 1.6f, 1.6f);
         switch (partID)
@@ -362,7 +362,7 @@ public class RobotManager : MonoBehaviour
 
         for (int i = 0; i < Robots.Length; i++)
         {
-            GameObject go = Instantiate(PartButton, PartsPanel.transform.position, PartsPanel.transform.rotation) as GameObject;
+            GameObject go = Instantiate(PartButton, PartsPanel.transform.position, PartsPanel.transform.rotation);
             go.transform.SetParent(PartsPanel);
             go.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
             switch (Type)
@@ -429,7 +429,7 @@ public class RobotManager : MonoBehaviour
         Vector3 mousePos = Input.mousePosition;
         mousePos.z = 2f;
         Vector3 objPos = Camera.main.ScreenToWorldPoint(mousePos);
-        GameObject go = Instantiate(Robots[robotID - 1].Parts[partID - 1].PartObject, objPos, Quaternion.identity) as GameObject;
+        GameObject go = Instantiate(Robots[robotID - 1].Parts[partID - 1].PartObject, objPos, Quaternion.identity);
         go.GetComponent<RobotParts>().RobotID = robotID;
         go.GetComponent<RobotParts>().PartID = partID;
     }
