@@ -3,7 +3,7 @@ using DG.Tweening;
 
 public class ObjectDrag : MonoBehaviour
 {
-    #region MateriaS
+    #region Materials
     public Material TriggeredState;
     public Material UntriggredState;
     public Material CacheState;

@@ -12,7 +12,7 @@ public class RobotParts : MonoBehaviour
     public int RobotID;
     #endregion
 
-    #region Materia&Enums
+    #region Materials&Enums
     public Parts PartType;
     [HideInInspector]
     public Material OriginalMaterial;
